@@ -101,7 +101,9 @@ namespace WireEditor
         /// <summary>
         /// ツール ウィンドウのコレクションを取得
         /// </summary>
-        private ObservableCollection<ToolContent> m_tools = null;
+        // No initializer: building a workspace then loads no ToolContent, whose Visibility field
+        // needs WPF, so the workspace can be tested where WPF does not run.
+        private ObservableCollection<ToolContent> m_tools;
         public ObservableCollection<ToolContent> Tools
         {
             get {
