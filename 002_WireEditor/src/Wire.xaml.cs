@@ -119,6 +119,8 @@ namespace WireEditor
 		//----------------------
 		protected void OnCanvasLeftButtonDown(object sender, EventArgs e)
 		{
+			// キー操作(Ctrl+A など)を受けるためにフォーカスを取る
+			Focus();
 			if (editor != null)
 			{
 				Point pos = ((MouseEventArgs)e).GetPosition(wireCanvas);

@@ -225,6 +225,24 @@ namespace WireEditor
         }
         #endregion
 
+        #region DeleteCommand
+        private ViewModelCommand mDeleteCommand;
+        /// <summary>
+        /// キャンバス 削除 コマンドを取得
+        /// </summary>
+        public ICommand DeleteCommand
+        {
+            get {
+                if (mDeleteCommand == null) {
+                    mDeleteCommand = new ViewModelCommand(() => {
+                        View.Delete();
+                    });
+                }
+                return mDeleteCommand;
+            }
+        }
+        #endregion
+
         #region PasteCommand
         private ViewModelCommand mPasteCommand;
         /// <summary>

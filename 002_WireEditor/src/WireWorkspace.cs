@@ -209,7 +209,8 @@ namespace WireEditor
                 bytes = File.ReadAllBytes(LayoutFile);
             }
             catch (FileNotFoundException) {
-                // ファイル未作成のときは読み込まない
+                // ファイル未作成のときはデフォルト レイアウトを適用する（ツールもここで初期化される）
+                DefaultLayout(dockManager);
                 return;
             }
 
