@@ -13,8 +13,8 @@ namespace WireEditor
         private OffsetPosition mPosition;
 
         /// <summary>
-        /// Writes a "parts" element by category and name, or a "wire" element with its anchor list;
-        /// any other item type gives null, which callers drop.
+        /// Writes a "parts" element by category and name, a "wire" element with its anchor list, or a
+        /// "point" element for a cross point; any other item type gives null, which callers drop.
         /// </summary>
         public static XmlElement SerializeXml(XmlDocument doc, BordItem item)
         {
@@ -48,6 +48,14 @@ namespace WireEditor
                     posElm.SetAttribute("x", pos.dx.ToString());
                     posElm.SetAttribute("y", pos.dy.ToString());
                 }
+                return itemElm;
+            }
+            else if (item.Parts.Type == BordItemModel.ItemType.WirePoint)
+            {
+                itemElm = doc.CreateElement("point");
+                itemElm.SetAttribute("x", item.Position.dx.ToString());
+                itemElm.SetAttribute("y", item.Position.dy.ToString());
+                itemElm.SetAttribute("r", item.Rotation.ToString());
                 return itemElm;
             }
             return null;
@@ -126,6 +134,14 @@ namespace WireEditor
                         }
                     }
                 }
+                return item;
+            }
+            else if (itemType.Equals("point"))
+            {
+                item = new BordItem();
+                item.Parts = new WirePointModel();
+                item.Rotation = int.Parse(itemElm.GetAttribute("r"));
+                item.Position = new OffsetPosition(int.Parse(itemElm.GetAttribute("x")), int.Parse(itemElm.GetAttribute("y")));
                 return item;
             }
             return null;

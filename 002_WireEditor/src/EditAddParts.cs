@@ -157,6 +157,7 @@ namespace WireEditor
             //  画面に追加して、addItemRender は消さない(次の部品を追加できるように)
             BordItem clonedItem = new BordItem();
             clonedItem.Parts = this.addItemRender.Item.Parts;
+            clonedItem.Rotation = this.addItemRender.Rotation;
             BordItemRender brr = BordItemRender.Create(clonedItem);
             brr.Position = snapPos;
             st.AddItemRender(brr);

@@ -42,6 +42,11 @@ namespace WireEditor
             }
             this.historyFocus = 0;
 
+            // A snapshot into an empty history is a board's first one, or the one taken after a
+            // load; any later one records an edit, so the document is marked changed.
+            if (this.history.Count > 0)
+                DataContext.IsDirty = true;
+
             var stream = new MemoryStream();
             var writer = new StreamWriter(stream);
             DataContext.Model.Save(writer);

@@ -138,9 +138,11 @@ namespace WireEditor
                     {
                         WireLineModel line = (WireLineModel)editLineRender.Item.Parts;
                         // The new anchor goes just after the segment's start anchor, and the hit
-                        // index is advanced to match.
+                        // index is advanced to match; it is then moved to the pressed point in the
+                        // wire's own coordinates.
                         line.AddAnchor(snapPos, hitInfo.hitAnchor+1);
                         hitInfo.hitAnchor = hitInfo.hitAnchor + 1;
+                        editLineRender.Item.EditMove(hitInfo, snapPos);
                         editLineRender.Update();
                         st.saveHistory();
                     }

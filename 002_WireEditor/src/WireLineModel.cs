@@ -258,8 +258,8 @@ namespace WireEditor
                 }
                 else
                 {
-                    // Swapping only changes the local copies. The loop tail sets pre = cur, so
-                    // after a swap the next segment may start from the wrong end of this one.
+                    // Swapping only changes the local copies. The loop tail takes the next
+                    // segment's start from the list, so it still starts at anchor idx.
                     if (pre.dx > cur.dx)
                     {
                         var tmp = pre;
@@ -287,7 +287,7 @@ namespace WireEditor
                             // Horizontal distance from the click to the line. This catches steep
                             // segments where the vertical distance is large but the click is close
                             // sideways.
-                            if (Math.Abs((b - pos.dy) / a - pos.dx) <= anchor_hit_margin)
+                            if (Math.Abs((pos.dy - b) / a - pos.dx) <= anchor_hit_margin)
                             {
                                 return createHitInfo(idx - 1, pos, anchor_hit_margin);
                             }
@@ -296,8 +296,8 @@ namespace WireEditor
                 }
 
 
+                pre = mAnchorList[idx];
                 idx++;
-                pre = cur;
             }
 
             return null;

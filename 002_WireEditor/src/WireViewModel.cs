@@ -72,9 +72,9 @@ namespace WireEditor
         public bool IsDirty
         {
             get { return this.m_isDirty; }
-            // Only Save and Load change this flag, and both only clear it, so nothing in this
-            // class marks a document as changed.
-            private set {
+            // Save and Load clear this flag; EditContext.saveHistory sets it when an edit records
+            // its undo step.
+            internal set {
                 if (this.m_isDirty != value) {
                     this.m_isDirty = value;
                     RaisePropertyChanged("IsDirty");
@@ -152,8 +152,6 @@ namespace WireEditor
         {
             StreamReader reader = null;
             try {
-                // This reader is never closed on either path, so the file may stay open until the
-                // reader is collected.
                 reader = new StreamReader(Path);
                 Model.Load(reader);
 
@@ -166,6 +164,10 @@ namespace WireEditor
                 // A failed load is reported, but Path keeps the chosen file name, so a later
                 // Save(false) writes to that file.
                 ErrorDialog(e);
+            }
+            finally {
+                // Closed on both paths, so the file can be saved back at once.
+                reader?.Close();
             }
         }
 
