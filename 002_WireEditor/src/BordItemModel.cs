@@ -243,7 +243,7 @@ namespace WireEditor {
 					this.pinList.Add(pin);
 
 					// The lowest-numbered pin becomes the anchor, and ties keep the first.
-					// PinOffset stays unset when there are no Ellipse pins.
+					// With no Ellipse pins the part's origin is the anchor.
 					if (editPinNum > pin.num) {
 						editPinNum = pin.num;
 						editPin = pin;
@@ -252,8 +252,11 @@ namespace WireEditor {
 			}
 			if(editPin != null)
 				PinOffset = new OffsetPosition(editPin.position.dx, editPin.position.dy);
+			else
+				PinOffset = new OffsetPosition();
 
-			this.BoundRect = PartsModel.mesureBoundingBox(body);
+			// A body with no sized element gets an empty box at the anchor.
+			this.BoundRect = PartsModel.mesureBoundingBox(body) ?? new PartsMetricRect(PinOffset, new PartsMetricSize());
 			this.Icon = createBodyBitmap(32, 20);
 		}
 
@@ -333,7 +336,8 @@ namespace WireEditor {
 
 			//カンバスサイズにアイコンサイズを合わせるための倍化係数
 			double k = 1;
-			if (this.BoundRect != null) {
+			// An empty box is drawn unscaled.
+			if (this.BoundRect.width > 0 || this.BoundRect.height > 0) {
 				double kx = width / (double)this.BoundRect.width;
 				double ky = height / (double)this.BoundRect.height;
 				// Both branches take the smaller factor, so small parts are enlarged as well as
