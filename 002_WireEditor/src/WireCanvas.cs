@@ -66,9 +66,9 @@ namespace WireEditor
 				}
 				if (mFlipSide)
 				{
-					// The translation is applied after the mirror. At scale 1, x = 0 maps to
-					// BORD_WIDTH and x = BORD_WIDTH maps to 0.
-					mat.Translate(BordConstants.BORD_WIDTH, 0);
+					// The translation is applied after the mirror and the scale, so x = 0 maps to
+					// the scaled BORD_WIDTH and x = BORD_WIDTH maps to 0.
+					mat.Translate(BordConstants.BORD_WIDTH * mScale, 0);
 				}
 
 				trans.Matrix = mat;
@@ -76,6 +76,9 @@ namespace WireEditor
 			}
 			else
 			{
+				// Back to the size the canvas had before any zoom or flip.
+				this.ClearValue(WidthProperty);
+				this.ClearValue(HeightProperty);
 				this.RenderTransform = null;
 			}
 		}
