@@ -349,8 +349,8 @@ namespace WireEditor
                     itemRender.Position = new OffsetPosition(itemRender.Position.dx + move.dx, itemRender.Position.dy + move.dy);
                 }
 
-                //　trackStart 以降の移動量の記録
-                updateTrack(snapPos);
+                //　trackStart 以降の移動量の記録(Shift で制限された実際の移動量)
+                updateTrack(snapPos, move);
             }
         }
 
@@ -458,10 +458,11 @@ namespace WireEditor
             trackDistance = new OffsetPosition();
         }
 
-        protected void updateTrack(OffsetPosition snapPos)
+        protected void updateTrack(OffsetPosition snapPos, OffsetPosition move = null)
         {
-            trackDistance.dx += snapPos.dx - trackOffset.dx;
-            trackDistance.dy += snapPos.dy - trackOffset.dy;
+            move = move ?? new OffsetPosition(snapPos.dx - trackOffset.dx, snapPos.dy - trackOffset.dy);
+            trackDistance.dx += move.dx;
+            trackDistance.dy += move.dy;
             trackOffset = snapPos;
         }
 
