@@ -246,7 +246,7 @@ namespace WireEditor
         public void SelectInsideItemRender(PartsMetricRect rect)
         {
             // 以前の選択をクリアする。
-            this.selectedItemList.Clear();
+            ClearSelection();
 
             foreach (var item in this.itemRenderList)
             {
@@ -264,7 +264,7 @@ namespace WireEditor
         public void SelectAllItemRender()
         {
             // 以前の選択をクリアする。
-            this.selectedItemList.Clear();
+            ClearSelection();
 
             foreach (var item in this.itemRenderList)
             {
