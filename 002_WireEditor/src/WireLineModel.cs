@@ -406,12 +406,13 @@ namespace WireEditor
                 mAnchorList.Insert(before, new OffsetPosition(pos));
             }
             // The bounds and every cached shape depend on the points, so all are refreshed after
-            // each change. editDarty is not set here.
+            // each change.
             mesureBoundingBox();
 
             bodyDarty = true;
             boundsDarty = true;
             focusDarty = true;
+            editDarty = true;
         }
 
         public void RemoveAnchor(int index)
@@ -429,6 +430,7 @@ namespace WireEditor
             bodyDarty = true;
             boundsDarty = true;
             focusDarty = true;
+            editDarty = true;
         }
 
         public void MoveAnchor(int index, OffsetPosition pos)
@@ -447,6 +449,7 @@ namespace WireEditor
             bodyDarty = true;
             boundsDarty = true;
             focusDarty = true;
+            editDarty = true;
         }
     }
 }

@@ -99,6 +99,7 @@ namespace WireEditor.Tests
 			var hit = wire.Contains(new OffsetPosition(64, 136));
 
 			wire.EditMove(hit, new OffsetPosition(52, 148));
+			Assert.True(wire.Parts.EditShapeIsDirty());
 
 			var moved = Assert.IsType<ItemModelHitInfo>(wire.Contains(new OffsetPosition(52, 148)));
 			Assert.Equal((HitType.HIT_ANCHOR, 2), (moved.hitType, moved.hitAnchor));
