@@ -91,6 +91,8 @@ namespace WireEditor
                 if (m_activeDocument != value) {
                     m_activeDocument = value;
                     RaisePropertyChanged("ActiveDocument");
+                    RaisePropertyChanged("DocumentIsActive");
+                    RaisePropertyChanged("IsDocumentEditable");
                     if (ActiveDocumentChanged != null)
                         ActiveDocumentChanged(this, EventArgs.Empty);
                 }
@@ -604,6 +606,8 @@ namespace WireEditor
         /// </summary>
         protected void loadParts()
         {
+            // 読み直すときは前の部品を消しておく
+            PartsStore.Clear();
             // GetFiles throws if the parts folder does not exist, and that exception is not
             // caught.
             String[] files = Directory.GetFiles(PartsFolder,
@@ -642,8 +646,6 @@ namespace WireEditor
             // ツールパネル 部品初期化
             loadParts();
 
-            // Each call appends every category again, so calling this twice fills the palette with
-            // duplicates.
             var tools = Tools;
         }
         #endregion
