@@ -52,9 +52,11 @@ namespace WireEditor
 		protected void DefaultEditor()
 		{
 			// The old editor is ended before it is replaced, so it can tear down its own state on
-			// the shared context.
-			if (editor != null) { editor.endEditor(st); }
+			// the shared context. When the mode change below already started a selector, that one
+			// is kept.
+			if (editor != null) { editor.endEditor(st); editor = null; }
 			WireWorkspace.This.EditMode = 0;
+			if (editor != null) return;
 			editor = new EditSelector();
 			editor.initEditor(st);
 		}
