@@ -36,6 +36,8 @@ namespace WireEditor.Tests
 
 			var reopened = new WireViewModel { Path = path };
 			reopened.Load();
+			// The file is closed after the load: nothing holds it open.
+			File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
 			var wire = Assert.Single(reopened.Model.BordItemList);
 			Assert.Equal((48, 12), (wire.Position.dx, wire.Position.dy));
 			Assert.Equal(2, ((WireLineModel)wire.Parts).AnchorCount);
