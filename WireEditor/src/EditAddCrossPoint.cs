@@ -58,14 +58,14 @@ namespace WireEditor
         public override void OnMouseLeftButtonDown(EditContext st, Point rawPos, OffsetPosition snapPos)
         {
             //  クロスポイントを追加
-            bool shift = ((Keyboard.Modifiers & ModifierKeys.Control) != 0);
+            bool ctrl = ((Keyboard.Modifiers & ModifierKeys.Control) != 0);
 
             WirePointModel point = new WirePointModel();
             BordItemRender brr = BordItemRender.Create(new BordItem { Parts = point });
             brr.Position = snapPos;
             st.AddItemRender(brr);
 
-            if (shift == false)
+            if (ctrl == false)
             {
                 //  通常のエディター状態に戻りパーツ移動する
                 editEnded = true;

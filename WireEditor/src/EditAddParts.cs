@@ -152,7 +152,7 @@ namespace WireEditor
             if (addItemRender == null) return;
 
             //  部品が１つ追加された
-            bool shift = ((Keyboard.Modifiers & ModifierKeys.Control) != 0);
+            bool ctrl = ((Keyboard.Modifiers & ModifierKeys.Control) != 0);
 
             //  画面に追加して、addItemRender は消さない(次の部品を追加できるように)
             BordItem clonedItem = new BordItem();
@@ -165,7 +165,7 @@ namespace WireEditor
             st.saveHistory();
 
             //  パーツを追加したから addItemRender を消して、通常編集に戻す
-            if (shift == false)
+            if (ctrl == false)
             {
                 addItemRender.Erase();
                 addItemRender = null;

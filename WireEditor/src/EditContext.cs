@@ -54,8 +54,8 @@ namespace WireEditor
             // the stream is closed.
             writer.Close();
 
-            var jsonString = Encoding.UTF8.GetString(stream.ToArray());
-            this.history.AddFirst(jsonString);
+            var xmlString = Encoding.UTF8.GetString(stream.ToArray());
+            this.history.AddFirst(xmlString);
         }
 
         public bool canBackHistory()
@@ -70,8 +70,8 @@ namespace WireEditor
                 return false;
 
             // The index moves one step toward older snapshots at the back of the list.
-            var jsonString = this.history.ElementAt(++this.historyFocus);
-            StreamReader reader = new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(jsonString)));
+            var xmlString = this.history.ElementAt(++this.historyFocus);
+            StreamReader reader = new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(xmlString)));
 
             // Renders and model contents are emptied before Load runs.
             this.clearAllRenderItems();
@@ -91,8 +91,8 @@ namespace WireEditor
                 return false;
             
             // The index moves one step toward newer snapshots at the front of the list.
-            var jsonString = this.history.ElementAt(--this.historyFocus);
-            StreamReader reader = new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(jsonString)));
+            var xmlString = this.history.ElementAt(--this.historyFocus);
+            StreamReader reader = new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(xmlString)));
 
             this.clearAllRenderItems();
             DataContext.Model.Load(reader);

@@ -131,10 +131,10 @@ namespace WireEditor
                 if (editHit != null && editHit.Hit == true )
                 {
                     /// 線上に点が追加された
-                    bool shift = ((Keyboard.Modifiers & ModifierKeys.Control) != 0);
-                    bool ctrl  = ((Keyboard.Modifiers & ModifierKeys.Shift) != 0);
+                    bool ctrl  = ((Keyboard.Modifiers & ModifierKeys.Control) != 0);
+                    bool shift = ((Keyboard.Modifiers & ModifierKeys.Shift) != 0);
                     ItemModelHitInfo hitInfo = (ItemModelHitInfo)editHit;
-                    if (shift == true && hitInfo.hitType == HitType.HIT_LINE)
+                    if (ctrl == true && hitInfo.hitType == HitType.HIT_LINE)
                     {
                         WireLineModel line = (WireLineModel)editLineRender.Item.Parts;
                         // The new anchor goes just after the segment's start anchor, and the hit
@@ -146,7 +146,7 @@ namespace WireEditor
                         editLineRender.Update();
                         st.saveHistory();
                     }
-                    else if (ctrl == true && hitInfo.hitType == HitType.HIT_ANCHOR)
+                    else if (shift == true && hitInfo.hitType == HitType.HIT_ANCHOR)
                     {
                         WireLineModel line = (WireLineModel)editLineRender.Item.Parts;
                         line.RemoveAnchor(hitInfo.hitAnchor);

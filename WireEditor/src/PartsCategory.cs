@@ -61,9 +61,9 @@ namespace WireEditor {
                     // of the name.
                     string nameVal = shapeNode.GetAttribute( "Name" ).Substring( "PARTS_".Length );
                     string query = "//pm:Canvas[@Name='PIN_" + nameVal + "']";
-                    XmlElement boundNode = contents.DocumentElement.SelectSingleNode( query, ns ) as XmlElement;
-                    if ( shapeNode != null && boundNode != null ) {
-                        PartsModel parts = new PartsModel( name, nameVal, shapeNode, boundNode );
+                    XmlElement pinsNode = contents.DocumentElement.SelectSingleNode( query, ns ) as XmlElement;
+                    if ( shapeNode != null && pinsNode != null ) {
+                        PartsModel parts = new PartsModel( name, nameVal, shapeNode, pinsNode );
                         category.addParts( parts );
                     }
                 }
