@@ -216,29 +216,23 @@ namespace WireEditor {
 							pinNum = 0;
 					}
 
-					double s = 0;
-					double x = 0;
-					double y = 0;
-					double z = 0;
-
 					var attr_x = pinNode.GetAttribute("Canvas.Left");
 					var attr_y = pinNode.GetAttribute("Canvas.Top");
 					var attr_width = pinNode.GetAttribute("Width");
 					var attr_height = pinNode.GetAttribute("Height");
 
-					// s, x, y, z hold left, top, width and height in that order. A missing
-					// attribute reads as an empty string and Parse throws.
-					s = double.Parse(attr_x);
-					x = double.Parse(attr_y);
-					y = double.Parse(attr_width);
-					z = double.Parse(attr_height);
+					// A missing attribute reads as an empty string and Parse throws.
+					double left = double.Parse(attr_x);
+					double top = double.Parse(attr_y);
+					double width = double.Parse(attr_width);
+					double height = double.Parse(attr_height);
 
 					Pin pin = new Pin();
 					pin.name = pinName;
 					pin.num = pinNum;
 					// The pin sits at the ellipse centre: left 10, top 20, width 6, height 6 gives
 					// (13,23).
-					pin.position = new OffsetPosition((int)(s + y / 2), (int)(x + z / 2));
+					pin.position = new OffsetPosition((int)(left + width / 2), (int)(top + height / 2));
 
 					this.pinList.Add(pin);
 
@@ -340,12 +334,9 @@ namespace WireEditor {
 			if (this.BoundRect.width > 0 || this.BoundRect.height > 0) {
 				double kx = width / (double)this.BoundRect.width;
 				double ky = height / (double)this.BoundRect.height;
-				// Both branches take the smaller factor, so small parts are enlarged as well as
-				// large ones shrunk.
-				if (kx < 1 || ky < 1)
-					k = Math.Min(kx, ky);
-				else
-					k = Math.Min(kx, ky);
+				// The smaller factor is taken, so small parts are enlarged as well as large ones
+				// shrunk.
+				k = Math.Min(kx, ky);
 
 				if (k != 1) {
 					drawPosX *= k;

@@ -270,14 +270,9 @@ namespace WireEditor {
             PartsRender r = new PartsRender( shape, bound.Position );
             double x = 0;
             double y = 0;
-            double scale = 1.0d;
-            double ratioX = (double)width / (double)bound.width;
-            double ratioY = (double)height / (double)bound.height;
-            if ( ratioX < 1 || ratioY < 1 ) {
-                scale = System.Math.Min( ratioX, ratioY );
-            } else {
-                scale = System.Math.Min( ratioX, ratioY );
-            }
+            double ratioX = (double)width / bound.width;
+            double ratioY = (double)height / bound.height;
+            double scale = System.Math.Min( ratioX, ratioY );
             if ( scale != 1.0 ) {
                 x *= scale;
                 y *= scale;

@@ -51,8 +51,6 @@ namespace WireEditor
 			{
 				this.Width = BordConstants.BORD_WIDTH * mScale;
 				this.Height = BordConstants.BORD_HEIGHT * mScale;
-				this.RenderTransform = new ScaleTransform(mScale, mScale);
-
 				MatrixTransform trans = new MatrixTransform();
 				Matrix mat = new Matrix();
 
@@ -88,9 +86,9 @@ namespace WireEditor
 			base.OnRender(dc);
 
 			// Rounds the actual size to whole pixels for the grid bounds.
-			double cx = (int)(this.ActualWidth + 0.5);
-			double cy = (int)(this.ActualHeight + 0.5);
-			PartsMetricSize size = new PartsMetricSize((int)cx, (int)cy);
+			int cx = (int)(this.ActualWidth + 0.5);
+			int cy = (int)(this.ActualHeight + 0.5);
+			PartsMetricSize size = new PartsMetricSize(cx, cy);
 
 			this.drawGrid(dc, size);
 		}
@@ -128,23 +126,22 @@ namespace WireEditor
 		{
 			if ((Keyboard.Modifiers & ModifierKeys.Control) != 0)
 			{
-				double ns = mScale;
+				double newScale = mScale;
 				// Each wheel notch zooms by 0.2, clamped to the range 1.0 to BORD_SCALE_MAX. At
 				// 1.0, scrolling down stays at 1.0.
-				if (e.Delta < 0) ns -= 0.2; else ns += 0.2;
-				if (ns < 1.0) ns = 1.0;
-				else if (ns > BordConstants.BORD_SCALE_MAX) ns = BordConstants.BORD_SCALE_MAX;
-				this.Scale = ns;
+				if (e.Delta < 0) newScale -= 0.2; else newScale += 0.2;
+				if (newScale < 1.0) newScale = 1.0;
+				else if (newScale > BordConstants.BORD_SCALE_MAX) newScale = BordConstants.BORD_SCALE_MAX;
+				this.Scale = newScale;
 
 				e.Handled = true;
 			}
 			else if ((Keyboard.Modifiers & ModifierKeys.Shift) != 0)
 			{
 				ScrollViewer view = this.Parent as ScrollViewer;
-				double no = view.HorizontalOffset;
 				// A negative delta (wheel down) moves 48 units left, and a positive one moves 48
 				// units right.
-				view.ScrollToHorizontalOffset(no + (e.Delta < 0 ? -48 : 48));
+				view.ScrollToHorizontalOffset(view.HorizontalOffset + (e.Delta < 0 ? -48 : 48));
 
 				e.Handled = true;
 			}
