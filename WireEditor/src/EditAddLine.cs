@@ -156,7 +156,7 @@ namespace WireEditor
                 line.AddAnchor(new OffsetPosition(0, 0), -1);
 
                 //  表か裏にどちらに配線するか
-                if (WireWorkspace.This.EditMode == 2)
+                if (WireWorkspace.This.EditMode == (int)EditModeEnum.EDIT_MODE_BACK_LINE)
                 {
                     line.Side = WireLineModel.BordSide.Back;
                 }

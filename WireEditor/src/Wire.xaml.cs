@@ -55,7 +55,7 @@ namespace WireEditor
 			// the shared context. When the mode change below already started a selector, that one
 			// is kept.
 			if (editor != null) { editor.endEditor(st); editor = null; }
-			WireWorkspace.This.EditMode = 0;
+			WireWorkspace.This.EditMode = (int)EditModeEnum.EDIT_MODE_SELECTOR;
 			if (editor != null) return;
 			editor = new EditSelector();
 			editor.initEditor(st);
@@ -77,19 +77,19 @@ namespace WireEditor
 				if ( editor != null ) { editor.OnSlectedPartsChanged( st ); }
 			}
 
-			// Modes 2 and 3 both use EditAddLine. A mode value with no case leaves the current
-			// editor running.
+			// The back and front line modes both use EditAddLine. A mode value with no case
+			// leaves the current editor running.
 			if (e.PropertyName.Equals("EditMode"))
 			{
 				Editor neweditor = null;
 				switch (WireWorkspace.This.EditMode)
 				{
-				case 0: neweditor = new EditSelector(); break;
-				case 1: neweditor = new EditAddParts(); break;
-				case 2: neweditor = new EditAddLine(); break;
-				case 3: neweditor = new EditAddLine(); break;
-				case 5: neweditor = new EditLinePoint(); break;
-				case 4: neweditor = new EditAddCrossPoint(); break;
+				case (int)EditModeEnum.EDIT_MODE_SELECTOR: neweditor = new EditSelector(); break;
+				case (int)EditModeEnum.EDIT_MODE_ADD_PARTS: neweditor = new EditAddParts(); break;
+				case (int)EditModeEnum.EDIT_MODE_BACK_LINE: neweditor = new EditAddLine(); break;
+				case (int)EditModeEnum.EDIT_MODE_FRONT_LINE: neweditor = new EditAddLine(); break;
+				case (int)EditModeEnum.EDIT_MODE_LINE_EDIT: neweditor = new EditLinePoint(); break;
+				case (int)EditModeEnum.EDIT_MODE_POINT: neweditor = new EditAddCrossPoint(); break;
 				}
 				if (neweditor != null)
 				{
@@ -298,7 +298,7 @@ namespace WireEditor
 
 			// An active drawing or placing mode is dropped and the selection cleared before the
 			// board state is restored.
-			if (WireWorkspace.This.EditMode != 0)
+			if (WireWorkspace.This.EditMode != (int)EditModeEnum.EDIT_MODE_SELECTOR)
 			{
 				DefaultEditor();
 				st.ClearSelection();
@@ -318,7 +318,7 @@ namespace WireEditor
 		{
 			if ( !st.canForwordHistory() ) return false;
 
-			if (WireWorkspace.This.EditMode != 0)
+			if (WireWorkspace.This.EditMode != (int)EditModeEnum.EDIT_MODE_SELECTOR)
 			{
 				DefaultEditor();
 				st.ClearSelection();
