@@ -97,10 +97,6 @@ namespace WireEditor
             }
             else if (itemType.Equals("wire"))
             {
-                // A wire element carries no category or name, so these two read empty strings and
-                // are not used.
-                string category = itemElm.GetAttribute("category");
-                string name = itemElm.GetAttribute("name");
                 int x = int.Parse(itemElm.GetAttribute("x"));
                 int y = int.Parse(itemElm.GetAttribute("y"));
                 int rot = int.Parse(itemElm.GetAttribute("r"));

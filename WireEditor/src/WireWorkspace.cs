@@ -645,8 +645,6 @@ namespace WireEditor
         {
             // ツールパネル 部品初期化
             loadParts();
-
-            var tools = Tools;
         }
         #endregion
 
