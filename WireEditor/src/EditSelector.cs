@@ -378,13 +378,13 @@ namespace WireEditor
             if (clicked != null)
             {
                 //　部品があればその中でMoveをスタートする
-                bool shift = ((Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) != 0);
+                bool ctrlOrShift = ((Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) != 0);
 
                 clickedItem = clicked;
                 // A click on an unselected item selects it and lets it be dragged straight away.
                 if (clicked.Status == BordItemRender.SelectStatus.NoSelect)
                 {
-                    if (shift == false)
+                    if (ctrlOrShift == false)
                     {
                         st.ClearSelection();
                     }
