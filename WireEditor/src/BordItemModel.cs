@@ -346,7 +346,6 @@ namespace WireEditor {
 
 			//小さい図形の中央寄せオフセットを求める
 			double iconHeight = this.BoundRect.height * k;
-			double iconWidth = this.BoundRect.width * k;
 
 			// Only vertical centring is applied; a narrow part stays at the left.
 			if (iconHeight < height) {

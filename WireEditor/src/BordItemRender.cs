@@ -278,7 +278,6 @@ namespace WireEditor {
                 y *= scale;
             }
             double tmpHeight = bound.height * scale;
-            double tmpWidth = bound.width * scale;
             if ( tmpHeight < height ) {
                 y += ( height - tmpHeight ) / 2;
             }
